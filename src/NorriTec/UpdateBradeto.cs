@@ -608,7 +608,8 @@ namespace NorriTec
             SetTextValue(lblUpdatePrecent, UpdateProgressBar_Value.ToString() + " %");
             VersionBradetoForDownload = new string[1];
             VersionBradetoForDownload[0] = "Last_V"+this.txtNewVersion.Text;
-            this.Url = "http://dl.updates.example/update-center/";
+            this.Url = System.Configuration.ConfigurationManager.AppSettings["UpdateCenterUrl"];
+            if (string.IsNullOrEmpty(this.Url)) this.Url = "http://dl.updates.example/update-center/";
             this.LastUpdate = true;
 
             this.DownloadFiles();
