@@ -965,7 +965,7 @@ namespace NorriTec
             for (int i = 0; i < VersionBradetoForDownload.Length; i++)
             {
                 string DownloadFile = this.Url + "V" + VersionBradetoForDownload[i] + ".zip";
-                if (LastUpdate)
+                if (LastUpdate || VersionBradetoForDownload[i].Contains("Last_"))
                 {
                     DownloadFile = this.Url + VersionBradetoForDownload[i] + ".zip";
                 }
