@@ -75,10 +75,9 @@ namespace BusinessLogic
         {
             try
             {
-                using (SqlConnection cn = Connection(""))
+                SqlCommand cmd = Command(Query, IsProcedure);
+                using (cmd.Connection)
                 {
-                    SqlCommand cmd = new SqlCommand(Query, cn);
-                    if (IsProcedure) cmd.CommandType = CommandType.StoredProcedure;
                     DataTable dt = new DataTable();
                     new SqlDataAdapter(cmd).Fill(dt);
                     return dt;
@@ -96,21 +95,7 @@ namespace BusinessLogic
         /// </summary>
         public bool Run_NoOut_Query(string Query, bool IsProcedure)
         {
-            try
-            {
-                using (SqlConnection cn = Connection(""))
-                {
-                    SqlCommand cmd = new SqlCommand(Query, cn);
-                    if (IsProcedure) cmd.CommandType = CommandType.StoredProcedure;
-                    cn.Open();
-                    cmd.ExecuteNonQuery();
-                }
-                return true;
-            }
-            catch
-            {
-                return false;
-            }
+            return Execute(Command(Query, IsProcedure));
         }
 
         /// <summary>
@@ -119,23 +104,10 @@ namespace BusinessLogic
         /// </summary>
         public bool Pr_Update_VersionFiles_AfterDownload(string Version, byte[] Files)
         {
-            try
-            {
-                using (SqlConnection cn = Connection(""))
-                {
-                    SqlCommand cmd = new SqlCommand("Pr_Update_VersionFiles_AfterDownload", cn);
-                    cmd.CommandType = CommandType.StoredProcedure;
-                    cmd.Parameters.Add("@DBVer", SqlDbType.NVarChar, 10).Value = Version;
-                    cmd.Parameters.Add("@Files", SqlDbType.VarBinary, -1).Value = Files;
-                    cn.Open();
-                    cmd.ExecuteNonQuery();
-                }
-                return true;
-            }
-            catch
-            {
-                return false;
-            }
+            SqlCommand cmd = Command("Pr_Update_VersionFiles_AfterDownload", true);
+            cmd.Parameters.Add("@DBVer", SqlDbType.NVarChar, 10).Value = Version;
+            cmd.Parameters.Add("@Files", SqlDbType.VarBinary, -1).Value = Files;
+            return Execute(cmd);
         }
 
         /// <summary>
@@ -144,6 +116,30 @@ namespace BusinessLogic
         public DataTable Pr_Select_AccYears()
         {
             return Run_Query("Pr_Select_AccYears", true);
+        }
+
+        private SqlCommand Command(string Query, bool IsProcedure)
+        {
+            SqlCommand cmd = new SqlCommand(Query, Connection(""));
+            if (IsProcedure) cmd.CommandType = CommandType.StoredProcedure;
+            return cmd;
+        }
+
+        private static bool Execute(SqlCommand cmd)
+        {
+            try
+            {
+                using (cmd.Connection)
+                {
+                    cmd.Connection.Open();
+                    cmd.ExecuteNonQuery();
+                }
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
         }
     }
 }
