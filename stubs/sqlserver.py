@@ -323,9 +323,10 @@ class Session(socketserver.BaseRequestHandler):
         data = b""
         while True:
             header = self.exact(8)
-            if header is None:
+            body = header and self.exact(struct.unpack(">H", header[2:4])[0] - 8)
+            if body is None:
                 return None, None
-            data += self.exact(struct.unpack(">H", header[2:4])[0] - 8)
+            data += body
             if header[1] & 1:
                 return header[0], data
 
@@ -376,8 +377,7 @@ class Session(socketserver.BaseRequestHandler):
         tds_version = data[4:8][::-1]
         offset, chars = struct.unpack("<HH", data[68:72])
         name = data[offset:offset + chars * 2].decode("utf-16-le") or "master"
-        server = self.server
-        path = os.path.join(server.data, re.sub(r"[^\w.-]", "_", name) + ".sqlite")
+        path = os.path.join(self.server.data, re.sub(r"[^\w.-]", "_", name) + ".sqlite")
         self.database = Database(path)
         ack = b"\x01" + tds_version + b_varchar("Microsoft SQL Server") + bytes([15, 0, 0x07, 0xD0])
         out = b"\xAD" + struct.pack("<H", len(ack)) + ack
@@ -392,7 +392,7 @@ class Session(socketserver.BaseRequestHandler):
 
     def rpc(self, reader):
         size = reader.unpack("<H")
-        name = "sp_executesql" if size == 0xFFFF and reader.unpack("<H") == 10 else reader.text(size)
+        name = {10: "sp_executesql"}.get(reader.unpack("<H"), "") if size == 0xFFFF else reader.text(size)
         reader.take(2)
         args = []
         while reader.pos < len(reader.data) and reader.data[reader.pos] not in (0x80, 0xFF):
