@@ -546,6 +546,19 @@ namespace NorriTec
             }
         }
 
+        public delegate void ControlColorConsumer(Label control, Color Value);
+        public void SetForeColor(Label control, Color Value)
+        {
+            if (control.InvokeRequired)
+            {
+                control.Invoke(new ControlColorConsumer(SetForeColor), new object[] { control, Value });
+            }
+            else
+            {
+                control.ForeColor = Value;
+            }
+        }
+
         public delegate void ControlTextBoxConsumer(TextBox control, string Value);
         public void SetTextBoxValue(TextBox control, string Value)
         {
@@ -562,9 +575,11 @@ namespace NorriTec
         public delegate void ControlControlConsumer(Panel control, bool Value);
         public void SetControlVisible(Panel control, bool Value)
         {
-            if (control.InvokeRequired)
+            // The form, not the panel: a hidden panel may have no handle yet, and Mono then
+            // reports no Invoke required for it from any thread.
+            if (InvokeRequired)
             {
-                control.Invoke(new ControlControlConsumer(SetControlVisible), new object[] { control, Value });
+                Invoke(new ControlControlConsumer(SetControlVisible), new object[] { control, Value });
             }
             else
             {
@@ -583,8 +598,8 @@ namespace NorriTec
 
             if (!Create_UpdateFolder())
             {
-                lblWait.Text = "ایجاد فولدرهای موردنیاز با خطا مواجه شد.";
-                lblWait.ForeColor = Color.Red;
+                SetTextValue(lblWait, "ایجاد فولدرهای موردنیاز با خطا مواجه شد.");
+                SetForeColor(lblWait, Color.Red);
                 return;
             }
 
@@ -598,8 +613,8 @@ namespace NorriTec
         {
             if (!Create_UpdateFolder())
             {
-                lblWait.Text = "ایجاد فولدرهای موردنیاز با خطا مواجه شد.";
-                lblWait.ForeColor = Color.Red;
+                SetTextValue(lblWait, "ایجاد فولدرهای موردنیاز با خطا مواجه شد.");
+                SetForeColor(lblWait, Color.Red);
                 return;
             }
 
@@ -676,8 +691,8 @@ namespace NorriTec
                 catch (Exception ex)
                 {
                     AddNewRow("خطا در دریافت نسخه " + dr["Version"].ToString() + " از سرور نرم افزار", true, ex.Message);
-                    lblWait.Text = ex.Message;
-                    lblWait.ForeColor = Color.Red;
+                    SetTextValue(lblWait, ex.Message);
+                    SetForeColor(lblWait, Color.Red);
                     return;
                 }
             }
@@ -738,8 +753,8 @@ namespace NorriTec
             if (e.Cancelled)
             {
                 AddNewRow("لغو دانلود نسخه " + VersionBradetoForDownload[RowIndex].ToString(), true, System.DateTime.Now.ToString("HH:mm:ss"));
-                lblWait.Text = "دانلود فایل نسخه " + VersionBradetoForDownload[RowIndex].ToString() + " لغو شد.";
-                lblWait.ForeColor = Color.Red;
+                SetTextValue(lblWait, "دانلود فایل نسخه " + VersionBradetoForDownload[RowIndex].ToString() + " لغو شد.");
+                SetForeColor(lblWait, Color.Red);
                 SetControlVisible(ErrorPanel, true);
                 return;
             }
@@ -747,8 +762,8 @@ namespace NorriTec
             if (e.Error != null && !string.IsNullOrEmpty(e.Error.Message))
             {
                 AddNewRow("خطا در دانلود نسخه " + VersionBradetoForDownload[RowIndex].ToString(), true, e.Error.Message);
-                lblWait.Text = "خطا : " + e.Error.Message;
-                lblWait.ForeColor = Color.Red;
+                SetTextValue(lblWait, "خطا : " + e.Error.Message);
+                SetForeColor(lblWait, Color.Red);
                 SetControlVisible(ErrorPanel, true);
                 return;
             }
@@ -824,8 +839,8 @@ namespace NorriTec
                     catch (Exception ex)
                     {
                         AddNewRow("جایگذاری فایل های نسخه " + strVersion, true, ex.Message);
-                        lblWait.Text = ex.Message;
-                        lblWait.ForeColor = Color.Red;
+                        SetTextValue(lblWait, ex.Message);
+                        SetForeColor(lblWait, Color.Red);
                         return false;
                     }
                 }
@@ -867,7 +882,7 @@ namespace NorriTec
         {
             if (RunFinalStep) return;
             RunFinalStep = true;
-            DownloadPanel.Visible = false;
+            SetControlVisible(DownloadPanel, false);
             UpdateProgressBar_Value = UpdateProgressBar_ForFolders + UpdateProgressBar_ForDownload;
             SetProgressValue(this.UpdateProgressBar, UpdateProgressBar_Value);
             SetTextValue(lblUpdatePrecent, UpdateProgressBar_Value.ToString() + " %");
@@ -881,9 +896,10 @@ namespace NorriTec
             AddNewRow("پایان بروزرسانی نرم افزار", false, "");
             if (Parameters.IsServer) AddNewRow("لطفا برای بروزرسانی بانک اطلاعاتی نرم افزار نمونه را اجرا کنید.", false, "");
 
-            lblWait.Text = "بروزرسانی نرم افزار با موفقیت انجام شد.";
-            if (Parameters.IsServer) lblWait.Text += "\r\nلطفا برای بروزرسانی بانک اطلاعاتی نرم افزار نمونه را اجرا کنید.";
-            lblWait.ForeColor = Color.GreenYellow;
+            string Message = "بروزرسانی نرم افزار با موفقیت انجام شد.";
+            if (Parameters.IsServer) Message += "\r\nلطفا برای بروزرسانی بانک اطلاعاتی نرم افزار نمونه را اجرا کنید.";
+            SetTextValue(lblWait, Message);
+            SetForeColor(lblWait, Color.GreenYellow);
         }
 
         private bool Prepair_DB_Version()

@@ -152,6 +152,8 @@ namespace UpdateBradeto.Tests
 
         public Window(params string[] args)
         {
+            // The update runs on worker threads: each change to the window must go through Invoke.
+            Control.CheckForIllegalCrossThreadCalls = true;
             Args(args);
             closer.Tick += delegate
             {

@@ -87,6 +87,8 @@ namespace UpdateBradeto.Tests
                 {
                     w.Click("btnUpdate");
                     w.Until(() => w.Shown("ErrorPanel"));
+                    Panel panel = w.Field<Panel>("ErrorPanel");
+                    Assert.True(panel.IsHandleCreated && !panel.InvokeRequired);
                     Assert.StartsWith("خطا : ", w.Wait);
                     Assert.StartsWith("خطا در دانلود نسخه Last_V8.0.3.0|خطا", w.Rows.Last());
                     Assert.False(File.Exists(Path.Combine(Stubs.Folder, "version.txt")));
