@@ -674,9 +674,8 @@ namespace NorriTec
                 try
                 {
                     Byte[] bytes = (Byte[])dr["Files"];
-                    FileStream fs = new FileStream(this.UpdateFolderPath + "\\V" + dr["Version"].ToString() + ".zip", System.IO.FileMode.Create, System.IO.FileAccess.Write);
-                    fs.Write(bytes, 0, bytes.Length);
-                    fs.Close();
+                    using (FileStream fs = new FileStream(this.UpdateFolderPath + "\\V" + dr["Version"].ToString() + ".zip", System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                        fs.Write(bytes, 0, bytes.Length);
                     AddNewRow("دریافت نسخه " + dr["Version"].ToString() + " از سرور نرم افزار", false, System.DateTime.Now.ToString("HH:mm:ss"));
 
                     int Value = this.UpdateProgressBar_ForDownload / this.dtVersions.Rows.Count;
