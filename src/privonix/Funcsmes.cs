@@ -11,10 +11,12 @@ namespace privonix
         /// </summary>
         public static void Show_InfoMessage(string Message, int Type)
         {
-            InfoMessageBox frm_InfoMessage = new InfoMessageBox(Message, Type);
-            frm_InfoMessage.StartPosition = FormStartPosition.CenterScreen;
-            // Modal: the calling code waits here until the user closes the message.
-            frm_InfoMessage.ShowDialog();
+            using (InfoMessageBox frm_InfoMessage = new InfoMessageBox(Message, Type))
+            {
+                frm_InfoMessage.StartPosition = FormStartPosition.CenterScreen;
+                // Modal: the calling code waits here until the user closes the message.
+                frm_InfoMessage.ShowDialog();
+            }
         }
     }
 }
