@@ -72,10 +72,11 @@ namespace NorriTec
 
         private static void Replace(Control control)
         {
-            // Only fonts named exactly like the preferred one are replaced. A child that inherits
-            // its parent's font already reports the replaced font and is skipped. A child with its
-            // own font is replaced when the recursion reaches it.
-            if (control.Font != null && control.Font.Name == PreferredFont)
+            // Only fonts asked for exactly under the preferred name are replaced: a missing family
+            // is already substituted, so the name asked for is compared, not the one in use. A child
+            // that inherits its parent's font already reports the replaced font and is skipped. A
+            // child with its own font is replaced when the recursion reaches it.
+            if (control.Font != null && control.Font.OriginalFontName == PreferredFont)
                 control.Font = new Font(FallbackFont, control.Font.Size, control.Font.Style, control.Font.Unit);
             foreach (Control child in control.Controls)
                 Replace(child);
