@@ -30,7 +30,7 @@ namespace NorriTec
         /// pv value.
         /// </summary>
         private const string ClientKey =
-            @"SOFTWARE\Microsoft\EdgeUpdate\Clients\{F3017226-FE2A-4295-8BDF-00C3A9A7E4C5}";
+            @"SOFTWARE\Microsoft\EdgeUpdate\Clients\" + ClientGuid;
 
         private const string BradetoUrlX64 =
             "https://dl.updates.example/download-center/Softwares/Prerequisites/WebView2_x64.exe";
