@@ -664,7 +664,7 @@ namespace NorriTec
                 this.sw.Start();
                 wc.DownloadFileAsync(new Uri(DownloadFile), LocalFile);
 
-                AddNewRow("شروع دانلود نسخه " + VersionBradetoForDownload[RowIndex].ToString(), false, System.DateTime.Now.ToString("HH:mm:ss"));
+                AddNewRow("شروع دانلود نسخه " + VersionBradetoForDownload[RowIndex], false, System.DateTime.Now.ToString("HH:mm:ss"));
             }
         }
         private void DownloadFromDB()
@@ -709,8 +709,8 @@ namespace NorriTec
 
         void client_DownloadProgressChanged2(object sender, DownloadProgressChangedEventArgs e)
         {
-            double bytesIn = double.Parse(e.BytesReceived.ToString());
-            this.FileDownloading_TotalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+            double bytesIn = e.BytesReceived;
+            this.FileDownloading_TotalBytes = e.TotalBytesToReceive;
             double percentage = bytesIn / this.FileDownloading_TotalBytes * 100;
 
             SetTextValue(lblFileSize, string.Format("{0} MB's", (this.FileDownloading_TotalBytes / 1024 / 1024).ToString("0.00")));
@@ -719,7 +719,7 @@ namespace NorriTec
             if (this.sw.Elapsed.TotalSeconds > 0)
                 SetTextValue(lblSpeed, string.Format("{0} kb/s", (e.BytesReceived / 1024d / this.sw.Elapsed.TotalSeconds).ToString("0.00")));
 
-            SetProgressValue(this.DownloadProgressBar, int.Parse(Math.Truncate(percentage).ToString()));
+            SetProgressValue(this.DownloadProgressBar, (int)percentage);
 
             int Value = UpdateProgressBar_ForDownload / (VersionBradetoForDownload.Length);
             Value = (int)(Value * RowIndex + (Value * percentage) / 100);
@@ -751,8 +751,8 @@ namespace NorriTec
 
             if (e.Cancelled)
             {
-                AddNewRow("لغو دانلود نسخه " + VersionBradetoForDownload[RowIndex].ToString(), true, System.DateTime.Now.ToString("HH:mm:ss"));
-                SetTextValue(lblWait, "دانلود فایل نسخه " + VersionBradetoForDownload[RowIndex].ToString() + " لغو شد.");
+                AddNewRow("لغو دانلود نسخه " + VersionBradetoForDownload[RowIndex], true, System.DateTime.Now.ToString("HH:mm:ss"));
+                SetTextValue(lblWait, "دانلود فایل نسخه " + VersionBradetoForDownload[RowIndex] + " لغو شد.");
                 SetForeColor(lblWait, Color.Red);
                 SetControlVisible(ErrorPanel, true);
                 return;
@@ -760,7 +760,7 @@ namespace NorriTec
 
             if (e.Error != null && !string.IsNullOrEmpty(e.Error.Message))
             {
-                AddNewRow("خطا در دانلود نسخه " + VersionBradetoForDownload[RowIndex].ToString(), true, e.Error.Message);
+                AddNewRow("خطا در دانلود نسخه " + VersionBradetoForDownload[RowIndex], true, e.Error.Message);
                 SetTextValue(lblWait, "خطا : " + e.Error.Message);
                 SetForeColor(lblWait, Color.Red);
                 SetControlVisible(ErrorPanel, true);
@@ -778,7 +778,7 @@ namespace NorriTec
             if (fi.Length != this.FileDownloading_TotalBytes)
                 return;
 
-            AddNewRow("پایان دانلود نسخه " + VersionBradetoForDownload[RowIndex].ToString(), false, System.DateTime.Now.ToString("HH:mm:ss"));
+            AddNewRow("پایان دانلود نسخه " + VersionBradetoForDownload[RowIndex], false, System.DateTime.Now.ToString("HH:mm:ss"));
 
             int Value = UpdateProgressBar_ForDownload / VersionBradetoForDownload.Length;
             Value *= (RowIndex + 1);
