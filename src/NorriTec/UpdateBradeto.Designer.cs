@@ -491,7 +491,7 @@ namespace NorriTec
             // 
             this.timer_first.Enabled = true;
             this.timer_first.Interval = 250;
-            this.timer_first.Tick += new System.EventHandler(this.timer1_Tick);
+            this.timer_first.Tick += new System.EventHandler(this.timer_first_Tick);
             // 
             // ErrorPanel
             // 

@@ -225,7 +225,7 @@ namespace NorriTec
 
         #region Timer
 
-        private void timer1_Tick(object sender, EventArgs e)
+        private void timer_first_Tick(object sender, EventArgs e)
         {
             timer_first.Enabled = false;
 
@@ -656,10 +656,10 @@ namespace NorriTec
                     DownloadFile = this.Url + VersionBradetoForDownload[RowIndex] + ".zip";
                 }
 
-                wc.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(client_DownloadProgressChanged2);
-                wc.DownloadFileCompleted -= new AsyncCompletedEventHandler(FileDownloadComplete2);
-                wc.DownloadProgressChanged += new DownloadProgressChangedEventHandler(client_DownloadProgressChanged2);
-                wc.DownloadFileCompleted += new AsyncCompletedEventHandler(FileDownloadComplete2);
+                wc.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(client_DownloadProgressChanged);
+                wc.DownloadFileCompleted -= new AsyncCompletedEventHandler(FileDownloadComplete);
+                wc.DownloadProgressChanged += new DownloadProgressChangedEventHandler(client_DownloadProgressChanged);
+                wc.DownloadFileCompleted += new AsyncCompletedEventHandler(FileDownloadComplete);
 
                 this.sw.Start();
                 wc.DownloadFileAsync(new Uri(DownloadFile), LocalFile);
@@ -707,7 +707,7 @@ namespace NorriTec
 
         #region File Download
 
-        void client_DownloadProgressChanged2(object sender, DownloadProgressChangedEventArgs e)
+        void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             double bytesIn = e.BytesReceived;
             this.FileDownloading_TotalBytes = e.TotalBytesToReceive;
@@ -731,7 +731,7 @@ namespace NorriTec
 
         }
 
-        private void FileDownloadComplete2(object sender, AsyncCompletedEventArgs e)
+        private void FileDownloadComplete(object sender, AsyncCompletedEventArgs e)
         {
             if (RunFinalStep) return;
             if (RowIndex >= VersionBradetoForDownload.Length)
@@ -797,7 +797,7 @@ namespace NorriTec
             else RunExtractAndFinal();
         }
 
-        private bool Extract_Version_Zips2()
+        private bool Extract_Version_Zips()
         {
             string strVersion = "";
             int i = 0;
@@ -890,7 +890,7 @@ namespace NorriTec
 
             if (!Prepair_DB_Version()) return;
 
-            if (!Extract_Version_Zips2()) return;
+            if (!Extract_Version_Zips()) return;
 
             AddNewRow("پایان بروزرسانی نرم افزار", false, "");
             if (Parameters.IsServer) AddNewRow("لطفا برای بروزرسانی بانک اطلاعاتی نرم افزار نمونه را اجرا کنید.", false, "");
